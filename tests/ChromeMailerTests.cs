@@ -27,6 +27,11 @@ namespace ChromeMailer.Tests
             {
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
+            Seed();
+        }
+
+        static void Seed()
+        {
             Process.Start("bash", Path.Combine(Root, "stubs/seed-registry.sh")).WaitForExit();
         }
 
@@ -150,7 +155,7 @@ namespace ChromeMailer.Tests
             }
             finally
             {
-                Process.Start("bash", Path.Combine(Root, "stubs/seed-registry.sh")).WaitForExit();
+                Seed();
             }
         }
 
