@@ -54,14 +54,13 @@ namespace ChromeMailer.Tests
             }
         }
 
-        static Base Saved(string appsDomain, bool uacDisabled, bool newTab)
+        static void Saved(string appsDomain, bool uacDisabled, bool newTab)
         {
             var b = new Base();
             b.Backup(string.Empty);
             b.SaveGoogleAppsDomain(appsDomain);
             b.SaveUACDisabled(uacDisabled);
             b.SaveIsTab(newTab);
-            return b;
         }
 
         [Fact]
