@@ -464,7 +464,12 @@ namespace ChromeMailer
                     versionLocation = @"mailto\shell\open\command";
                 }
                 Microsoft.Win32.RegistryKey rMail = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(versionLocation, true);
-                string oldMail = (string)rConfig.GetValue("OriginalMailer");
+                string oldMail = (string)rConfig?.GetValue("OriginalMailer");
+                // Before any install there is no saved handler, so there is nothing to restore.
+                if (oldMail == null)
+                {
+                    return;
+                }
                 // If the saved handler was already a Chrome command, a built-in Windows mail
                 // client is put in its place.
                 if (oldMail.ToLower().IndexOf("chrome") > 0)

@@ -130,9 +130,14 @@ namespace ChromeMailer.Tests
         }
 
         [Fact]
-        public void Reset_WritesTheEarlierHandlerBack_OrWindowsMailForAChromeOne()
+        public void Reset_WritesTheEarlierHandlerBack_OrWindowsMailForAChromeOne_OrNothingWithoutOne()
         {
             var b = new Base();
+            Registry.CurrentUser.DeleteSubKeyTree(ConfigKey, false);
+            object before = Registry.ClassesRoot.OpenSubKey(MailtoKey).GetValue("");
+            b.Reset();
+            Assert.Equal(before, Registry.ClassesRoot.OpenSubKey(MailtoKey).GetValue(""));
+
             b.Backup("old.exe /mailurl:%1");
             b.Reset();
             Assert.Equal("old.exe /mailurl:%1", Registry.ClassesRoot.OpenSubKey(MailtoKey).GetValue(""));
