@@ -128,11 +128,11 @@ namespace ChromeMailer
 	public void SaveIsTab(bool tab)
 	{
 	    RegistryKey chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
-	    // Backup creates the config key, but the variable stays null, so the first save on a fresh
-	    // profile throws.
+	    // Backup creates the config key on a fresh profile, so it is opened again afterwards.
 	    if (chrLocationJump == null)
 	    {
 		Backup(string.Empty);
+		chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
 	    }
 	    chrLocationJump.SetValue("NewTab", tab.ToString().ToLower());
 	}
@@ -143,6 +143,7 @@ namespace ChromeMailer
             if (chrLocationJump == null)
             {
                 Backup(string.Empty);
+                chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             }
             chrLocationJump.SetValue("UACDisabled", uac.ToString().ToLower());
         }
@@ -168,6 +169,7 @@ namespace ChromeMailer
             if (rGoogleAps == null)
             {
                 Backup(string.Empty);
+                rGoogleAps = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             }
             rGoogleAps.SetValue("AppsDomain", googleappsdomain);
         }

@@ -56,8 +56,8 @@ namespace ChromeMailer.Tests
 
         static void Saved(string appsDomain, bool uacDisabled, bool newTab)
         {
+            Registry.CurrentUser.DeleteSubKeyTree(ConfigKey, false);
             var b = new Base();
-            b.Backup(string.Empty);
             b.SaveGoogleAppsDomain(appsDomain);
             b.SaveUACDisabled(uacDisabled);
             b.SaveIsTab(newTab);
