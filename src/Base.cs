@@ -344,8 +344,8 @@ namespace ChromeMailer
                     {
                         
                         string chromelocation = _ChromePath;
-                        // Strips the quoted "%1" and quotes from the registered command, leaving a
-                        // bare executable path.
+                        // Strips the quoted "%1" and quotes from the registered command, then cuts
+                        // what follows chrome.exe, leaving a bare executable path.
                         if (chromelocation.IndexOf("%1") > 0)
                         {
                             chromelocation = chromelocation.Replace("\"%1\"", "").Replace("\"", "");
@@ -353,6 +353,10 @@ namespace ChromeMailer
                         if (chromelocation.IndexOf("--") > 0)
                         {
                             chromelocation = chromelocation.Replace("--", "");
+                        }
+                        if (chromelocation.ToLower().IndexOf("chrome.exe") > 0)
+                        {
+                            chromelocation = chromelocation.Substring(0, chromelocation.ToLower().IndexOf("chrome.exe") + "chrome.exe".Length);
                         }
                         string domain = "https://mail.google.com/";
                         if (googleapps != string.Empty)
@@ -365,7 +369,7 @@ namespace ChromeMailer
 			// app-style window.
 			if (newtab == true){ windowtype = " ";}
 
-                        command = chromelocation + windowtype + domain + @"mail/?extsrc=mailto&url=%1";
+                        command = "\"" + chromelocation + "\"" + windowtype + domain + @"mail/?extsrc=mailto&url=%1";
                     }
                     else
                     {

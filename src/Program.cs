@@ -94,6 +94,11 @@ namespace ChromeMailer
             {
                 chromelocation = chromelocation.Replace("--", "");
             }
+            // Switches and an unquoted "%1" after the path are cut, leaving the executable alone.
+            if (chromelocation.ToLower().IndexOf("chrome.exe") > 0)
+            {
+                chromelocation = chromelocation.Substring(0, chromelocation.ToLower().IndexOf("chrome.exe") + "chrome.exe".Length);
+            }
  
             string domain = "https://mail.google.com/";
             string googleapps = b.GetGoogleAppsDomain();

@@ -12,6 +12,6 @@ put() { # key folder, default value, "keep" to leave a value already there
   v=$(printf '%s' "$2" | sed 's/&/\&amp;/g; s/</\&lt;/g; s/>/\&gt;/g; s/"/\&quot;/g')
   printf '<values>\n<value name=""\ntype="string">%s</value>\n</values>\n' "$v" > "$reg/$1/values.xml"
 }
-put LocalMachine/software/classes/chromehtml/shell/open/command "$stubs\\chrome.exe"
+put LocalMachine/software/classes/chromehtml/shell/open/command "\"$stubs\\chrome.exe\" --single-argument %1"
 put ClassesRoot/htmlfile/shell/open/command "\"$stubs/chrome.exe\" -- \"%1\""
 put ClassesRoot/mailto/shell/open/command '"C:\Program Files\Mail\mail.exe" "%1"' keep
