@@ -79,7 +79,14 @@ namespace ChromeMailer
 
                     if (howto == DialogResult.Yes)
                     {
-                        Process.Start(GetDefaultBrowserPath(), @"http://blog.mailtool.example/archives/2008/10/08/repair-broken-mailto-handler-in-windows/");
+                        try
+                        {
+                            Process.Start(GetDefaultBrowserPath(), @"http://blog.mailtool.example/archives/2008/10/08/repair-broken-mailto-handler-in-windows/");
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                        }
                     }
                 }
                 else
