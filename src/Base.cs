@@ -199,6 +199,9 @@ namespace ChromeMailer
             catch
             {
             }
+            rConfig.Close();
+            rBeltenix.Close();
+            rSoft.Close();
         }
 
         /// <summary>
@@ -255,7 +258,7 @@ namespace ChromeMailer
                 string chromeLocation = string.Empty;
                 if (rChromeLocation != null)
                 {
-                    chromeLocation = (string)rChromeLocation.GetValue("");
+                    chromeLocation = (string)rChromeLocation.GetValue("", string.Empty);
                     // Greater than zero, not at least zero, because the command normally starts
                     // with a quote before the path.
                     if (chromeLocation.ToLower().IndexOf("chrome.exe") > 0)
@@ -320,7 +323,7 @@ namespace ChromeMailer
                     {
                         try
                         {
-                            rMail = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(versionLocation, true);
+                            rMail = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Classes\" + versionLocation, true);
                             rMail.SetAccessControl(securityOptions);
                             oldMet = (string)rMail.GetValue("");
                         }
@@ -410,7 +413,7 @@ namespace ChromeMailer
                     }
                     if (oldMet == null)
                     {
-                        rMail = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(versionLocation, true);
+                        rMail = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Classes\" + versionLocation, true);
                         rMail.SetAccessControl(securityOptions);
                         try
                         {

@@ -45,6 +45,7 @@ namespace ChromeMailer
             string urlAssociation = @"htmlfile\shell\open\command";
             Microsoft.Win32.RegistryKey browserkey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(urlAssociation, false);
             string browser = ((string)browserkey.GetValue(null, null)).Split('"')[1];
+            browserkey.Close();
             return browser;
         }
 
