@@ -127,25 +127,25 @@ namespace ChromeMailer
 	/// </summary>
 	public void SaveIsTab(bool tab)
 	{
-	    RegistryKey chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+	    RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
 	    // Backup creates the config key on a fresh profile, so it is opened again afterwards.
-	    if (chrLocationJump == null)
+	    if (rConfig == null)
 	    {
 		Backup(string.Empty);
-		chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+		rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
 	    }
-	    chrLocationJump.SetValue("NewTab", tab.ToString().ToLower());
+	    rConfig.SetValue("NewTab", tab.ToString().ToLower());
 	}
 		
         public void SaveUACDisabled(bool uac)
         {
-            RegistryKey chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
-            if (chrLocationJump == null)
+            RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+            if (rConfig == null)
             {
                 Backup(string.Empty);
-                chrLocationJump = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+                rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             }
-            chrLocationJump.SetValue("UACDisabled", uac.ToString().ToLower());
+            rConfig.SetValue("UACDisabled", uac.ToString().ToLower());
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace ChromeMailer
 
         public void SaveGoogleAppsDomain(string googleappsdomain)
         {
-            RegistryKey rGoogleAps = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
-            if (rGoogleAps == null)
+            RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+            if (rConfig == null)
             {
                 Backup(string.Empty);
-                rGoogleAps = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
+                rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             }
-            rGoogleAps.SetValue("AppsDomain", googleappsdomain);
+            rConfig.SetValue("AppsDomain", googleappsdomain);
         }
 
         /// <summary>
