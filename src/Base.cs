@@ -81,7 +81,6 @@ namespace ChromeMailer
         /// </summary>
         public bool GetUACDisabled()
         {
-            bool disabled = false;
             string value =string.Empty;
             RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             if (rConfig != null)
@@ -98,12 +97,11 @@ namespace ChromeMailer
                     return true;
                 }
             }
-            return disabled;
+            return false;
         }
 	
 	public bool GetIsTab()
         {
-            bool istab = false;
             string value = string.Empty;
             RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
             if (rConfig != null)
@@ -118,7 +116,7 @@ namespace ChromeMailer
                     return true;
                 }
             }
-            return istab;
+            return false;
         }
 	
 	/// <summary>
@@ -464,8 +462,7 @@ namespace ChromeMailer
         {
             if (CheckChrome())
             {
-                string rConfigLoc = "Software\\Beltenix\\ChromeMailer";
-                Microsoft.Win32.RegistryKey rConfig = Registry.CurrentUser.OpenSubKey(rConfigLoc, true);
+                Microsoft.Win32.RegistryKey rConfig = Registry.CurrentUser.OpenSubKey("Software\\Beltenix\\ChromeMailer", true);
                 OperatingSystem os = Environment.OSVersion;
                 string versionLocation = @"mailto\shell\open\command";
                 if (os.Version.Major == 6)
